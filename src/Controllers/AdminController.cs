@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Web;
+using System.Web.Mvc;
+using ZendeBex.Models;
+
+namespace ZendeBex.Controllers
+{
+    public class AdminController : Controller
+    {
+        private IAccount1 ac;
+
+        public AdminController(IAccount1 ac1)
+        {
+            this.ac = ac1;
+        }
+
+        // GET: Admin
+        public ActionResult Index()
+        {
+            if (Session["username"] == null)
+            {
+                return Redirect("../Account/signin");
+            }
+            string username = Session["username"].ToString();
+            try
+            {
+                login l = ac.getUser(username);
+                return View(l);
+            }
+            catch
+            {
+                return HttpNotFound();
+            }
+        }
+        public ActionResult confirmUpload(upload u)
+        {
+            if (Session["username"] == null)
+            {
+                return Redirect("../Account/signin");
+            }
+            HttpPostedFileBase file = Request.Files[0]; //Uploaded file            
+                                                        //Save file to server folder        
+            string path = "../Images/" + Path.GetFileName(file.FileName);
+            file.SaveAs(Server.MapPath(path));
+            u.path = path;
+            ac.SaveUpload(u);
+           
+            return View();
+        
+        }
+        public ActionResult addItem()
+        {
+            if (Session["username"] == null)
+            {
+                return Redirect("../Account/signin");
+            }
+            else
+            {
+                return View();
+            }
+            
+        }
+        public ActionResult deleteItem()
+        {
+            if (Session["username"] == null)
+            {
+                return Redirect("../Account/signin");
+            }
+            else
+            {
+                return View();
+            }
+        }
+        public ActionResult confirmDelete(upload u)
+        {
+            if (Session["username"] == null)
+            {
+                return Redirect("../Account/signin");
+            }
+            try
+            {
+                ac.deleteUpload(u.name, u.category);
+                return View();
+            }
+            catch
+            {
+                return HttpNotFound();
+            }
+        }
+        public ActionResult checkout()
+        {
+            if (Session["username"] == null)
+            {
+                return Redirect("../Account/signin");
+            }
+            Session["CartItems"] = null;
+            return View();
+        }
+        public ActionResult addToCart(string itemName)
+        {
+            List<string> shoppingCart = new List<string>();
+            if (Session["username"] == null )
+            {
+                return Redirect("../Account/signin");
+            }
+            else
+            {
+                if(Session["CartItems"] == null)
+                {
+                    shoppingCart.Clear();
+                    Session["CartItems"] = new List<string>();
+                    shoppingCart.Add(itemName);
+                    Session["CartItems"] = shoppingCart;
+                    shoppingCart = (List<string>)Session["CartItems"];
+                }
+                else
+                {
+                    shoppingCart = (List<string>)Session["CartItems"];
+                    shoppingCart.Add(itemName);
+                    Session["CartItems"] = shoppingCart;
+                }
+               
+            }
+            try
+            {
+                List<upload> order = new List<upload>();
+                int total = 0;
+                for (int i = 0; i < shoppingCart.Count; i++)
+                {
+                    order.Add(ac.getUpload(shoppingCart[i]));
+                    total = total + int.Parse(order[i].price); 
+
+                }
+                string username = Session["username"].ToString();
+                cart back = new cart();
+                login l = ac.getUser(username);
+                upload u = ac.getUpload(itemName);
+                back.username = l.username;
+                back.itemName = itemName; // itemName
+                back.category = u.category; //category
+
+                ac.AddToCart(back);
+                ViewBag.x = total;
+                return View(order);
+            }
+            catch
+            {
+                return HttpNotFound();
+            }
+
+            
+            
+        }
+
+
+    }
+}
