@@ -7,6 +7,8 @@ using Ninject;
 using Ninject.Web.Common;
 using ZendeBex.Models;
 
+[assembly: PreApplicationStartMethod(typeof(ZendeBex.App_Start.NinjectWebCommon), "Start")]
+
 namespace ZendeBex.App_Start
 {
 

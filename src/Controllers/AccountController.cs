@@ -105,7 +105,7 @@ namespace ZendeBex.Controllers
         {
             try
             {
-                var query = ac.getUser(l.username, l.code);
+                ac.getUser(l.username, l.code);
                 return View();
             }
             catch

@@ -1,0 +1,1 @@
+<%@ Application Inherits="ZendeBex.MvcApplication" Language="C#" %>
