@@ -13,6 +13,7 @@ error_log error.log;
 events {}
 http {
   access_log off;
+  client_max_body_size 4m;
   server {
     listen 127.0.0.1:$PORT;
     root $ROOT;
