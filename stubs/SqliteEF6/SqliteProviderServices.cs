@@ -33,23 +33,25 @@ namespace SqliteEF6
             var query = tree as DbQueryCommandTree;
             if (query != null) return Sql(query.Query, command);
             var target = ((DbModificationCommandTree)tree).Target;
-            var table = "\"" + ((DbScanExpression)target.Expression).Target.Name + "\" AS \"" + target.VariableName + "\"";
+            var table = Name(((DbScanExpression)target.Expression).Target.Name) + " AS " + Name(target.VariableName);
             var insert = tree as DbInsertCommandTree;
             var update = tree as DbUpdateCommandTree;
             if (insert != null)
             {
                 var clauses = insert.SetClauses.Cast<DbSetClause>();
-                return "INSERT INTO " + table + " (" + string.Join(", ", clauses.Select(c => Name(((DbPropertyExpression)c.Property).Property.Name)))
+                return "INSERT INTO " + table + " (" + string.Join(", ", clauses.Select(Column))
                     + ") VALUES (" + string.Join(", ", clauses.Select(c => Sql(c.Value, command))) + ");"
                     + (insert.Returning == null ? "" : " SELECT " + Sql(insert.Returning, command) + " FROM " + table + " WHERE rowid = last_insert_rowid()");
             }
             if (update != null)
                 return "UPDATE " + table + " SET " + string.Join(", ", update.SetClauses.Cast<DbSetClause>().Select(c =>
-                    Name(((DbPropertyExpression)c.Property).Property.Name) + " = " + Sql(c.Value, command))) + " WHERE " + Sql(update.Predicate, command);
+                    Column(c) + " = " + Sql(c.Value, command))) + " WHERE " + Sql(update.Predicate, command);
             return "DELETE FROM " + table + " WHERE " + Sql(((DbDeleteCommandTree)tree).Predicate, command);
         }
 
         private static string Name(string name) { return "\"" + name + "\""; }
+
+        private static string Column(DbSetClause clause) { return Name(((DbPropertyExpression)clause.Property).Property.Name); }
 
         private static string From(DbExpressionBinding input, SqliteCommand command)
         {
