@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using ZendeBex.Models;
@@ -75,8 +76,10 @@ namespace ZendeBex.Controllers
                 {
                     Session["username"] = l.username;
                     Session["CartItems"] = null;
+                    Session["admin"] = null;
                     if (log.Id == 4 || log.Id == 2)
                     {
+                        Session["admin"] = l.username;
                         return Redirect("../Admin/Index");
                     }
                     else
@@ -105,7 +108,7 @@ namespace ZendeBex.Controllers
         {
             try
             {
-                ac.getUser(l.username, l.code);
+                ViewBag.x = ac.getUser(l.username, l.code);
                 return View();
             }
             catch
@@ -140,11 +143,16 @@ namespace ZendeBex.Controllers
         [HttpPost]
         public ActionResult validateSignup(login l)
         {
-            if (ModelState.IsValid)
+            if (ModelState.IsValid && Request.Files.Count > 0)
             {
                 HttpPostedFileBase file = Request.Files[0]; //Uploaded file            
+                string ext = Path.GetExtension(file.FileName).ToLower();
+                if (!new[] { ".gif", ".jpg", ".jpeg", ".png", ".webp" }.Contains(ext))
+                {
+                    return Redirect("../Account/signup");
+                }
                 //Save file to server folder        
-                string path = "../Images/" + Path.GetFileName(file.FileName);
+                string path = "../Images/" + Guid.NewGuid().ToString("N") + ext;
                 file.SaveAs(Server.MapPath(path));
                 l.path = path;
                 ac.SaveLogin(l);
@@ -160,7 +168,7 @@ namespace ZendeBex.Controllers
         }
         public ActionResult deleteUser()
         {
-            if (Session["username"] == null)
+            if (Session["admin"] == null)
             {
                 return Redirect("../Account/signin");
             }
@@ -177,7 +185,7 @@ namespace ZendeBex.Controllers
         }
         public ActionResult confirmDeleteUser(string username)
         {
-            if (Session["username"] == null)
+            if (Session["admin"] == null)
             {
                 return Redirect("../Account/signin");
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using ZendeBex.Models;
@@ -36,13 +37,18 @@ namespace ZendeBex.Controllers
         }
         public ActionResult confirmUpload(upload u)
         {
-            if (Session["username"] == null)
+            if (Session["admin"] == null)
             {
                 return Redirect("../Account/signin");
             }
             HttpPostedFileBase file = Request.Files[0]; //Uploaded file            
+            string ext = Path.GetExtension(file.FileName).ToLower();
+            if (!new[] { ".gif", ".jpg", ".jpeg", ".png", ".webp" }.Contains(ext))
+            {
+                return Redirect("../Admin/addItem");
+            }
                                                         //Save file to server folder        
-            string path = "../Images/" + Path.GetFileName(file.FileName);
+            string path = "../Images/" + Guid.NewGuid().ToString("N") + ext;
             file.SaveAs(Server.MapPath(path));
             u.path = path;
             ac.SaveUpload(u);
@@ -75,7 +81,7 @@ namespace ZendeBex.Controllers
         }
         public ActionResult confirmDelete(upload u)
         {
-            if (Session["username"] == null)
+            if (Session["admin"] == null)
             {
                 return Redirect("../Account/signin");
             }

@@ -13,7 +13,7 @@ namespace ZendeBex.Models
         login getUser(string u);
         upload getUpload(string itemName);
 
-        void getUser(string username, string code);
+        string getUser(string username, string code);
         void deleteUser(string username);
         List<login> getUserList();
 

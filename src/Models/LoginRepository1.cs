@@ -2,6 +2,7 @@ using ZendeBex.Models;
 using System;
 using System.Collections.Generic;
 using System.Web;
+using System.Web.Helpers;
 using System.Linq;
 
 namespace ZendeBex.Models
@@ -14,6 +15,7 @@ namespace ZendeBex.Models
             using (var Db = new Database1Entities1())
             {
 
+                l.pwd = Crypto.HashPassword(l.pwd);
                 Db.logins.Add(l);
 
                 Db.SaveChanges();
@@ -68,7 +70,7 @@ namespace ZendeBex.Models
         {
             using (var Db = new Database1Entities1())
             {
-                var l = (from b in Db.logins where b.username.Equals(username) && b.pwd.Equals(pwd) select b).First();
+                var l = (from b in Db.logins where b.username.Equals(username) select b).ToList().First(b => Crypto.VerifyHashedPassword(b.pwd, pwd));
 
                 return l;
             }
@@ -121,15 +123,17 @@ namespace ZendeBex.Models
             }
         }
 
-        public void getUser(string username, string code)
+        public string getUser(string username, string code)
 
         {
             using (var Db = new Database1Entities1())
             {
                 var l = (from b in Db.logins where b.username.Equals(username) && b.code.Equals(code) select b).First();
-                l.pwd = "1234";
+                string pwd = Guid.NewGuid().ToString("N").Substring(0, 8);
+                l.pwd = Crypto.HashPassword(pwd);
 
                 Db.SaveChanges();
+                return pwd;
 
             }
         }
