@@ -47,7 +47,7 @@ namespace ZendeBex.Controllers
             {
                 return Redirect("../Admin/addItem");
             }
-                                                        //Save file to server folder        
+            //Save file to server folder        
             string path = "../Images/" + Guid.NewGuid().ToString("N") + ext;
             file.SaveAs(Server.MapPath(path));
             u.path = path;
@@ -115,11 +115,8 @@ namespace ZendeBex.Controllers
             {
                 if(Session["CartItems"] == null)
                 {
-                    shoppingCart.Clear();
-                    Session["CartItems"] = new List<string>();
                     shoppingCart.Add(itemName);
                     Session["CartItems"] = shoppingCart;
-                    shoppingCart = (List<string>)Session["CartItems"];
                 }
                 else
                 {
@@ -140,14 +137,14 @@ namespace ZendeBex.Controllers
 
                 }
                 string username = Session["username"].ToString();
-                cart back = new cart();
+                cart c = new cart();
                 login l = ac.getUser(username);
                 upload u = ac.getUpload(itemName);
-                back.username = l.username;
-                back.itemName = itemName; // itemName
-                back.category = u.category; //category
+                c.username = l.username;
+                c.itemName = itemName;
+                c.category = u.category;
 
-                ac.AddToCart(back);
+                ac.AddToCart(c);
                 ViewBag.x = total;
                 return View(order);
             }
