@@ -108,7 +108,7 @@ namespace ZendeBex.Controllers
         {
             try
             {
-                ViewBag.x = ac.getUser(l.username, l.code);
+                ViewBag.pwd = ac.getUser(l.username, l.code);
                 return View();
             }
             catch
@@ -157,7 +157,6 @@ namespace ZendeBex.Controllers
                 l.path = path;
                 ac.SaveLogin(l);
                 Session["username"] = l.username;
-                ViewBag.x = l;
 
                 return Redirect("../Account/signin");
             }

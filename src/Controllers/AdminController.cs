@@ -145,7 +145,7 @@ namespace ZendeBex.Controllers
                 c.category = u.category;
 
                 ac.AddToCart(c);
-                ViewBag.x = total;
+                ViewBag.total = total;
                 return View(order);
             }
             catch
