@@ -108,7 +108,7 @@ namespace ZendeBex.Controllers
         {
             try
             {
-                ViewBag.pwd = ac.getUser(l.username, l.code);
+                ViewBag.pwd = ac.resetPassword(l.username, l.code);
                 return View();
             }
             catch

@@ -10,20 +10,20 @@ namespace ZendeBex.Models
         void SaveUpload(upload u);
         void SaveChange();
 
-        login getUser(string u);
+        login getUser(string username);
         upload getUpload(string itemName);
 
-        string getUser(string username, string code);
+        string resetPassword(string username, string code);
         void deleteUser(string username);
         List<login> getUserList();
 
         void deleteUpload(string name,string category);
         login getUserFromPwd(string username, string pwd);
 
-        List<cart> getListFromCart(string s);
+        List<cart> getListFromCart(string username);
         void AddToCart(cart c);
 
         List<upload> getUploadList();
-        cart getCart(string s);
+        cart getCart(string itemName);
     }
 }

@@ -80,21 +80,21 @@ namespace ZendeBex.Models
         {
             using (var Db = new Database1Entities1())
             {
-                var lg = (from l in Db.uploads where l.name.Equals(name) && l.category.Equals(category) select l).First();
+                var u = (from i in Db.uploads where i.name.Equals(name) && i.category.Equals(category) select i).First();
 
-                Db.uploads.Attach(lg);
-                Db.uploads.Remove(lg);
+                Db.uploads.Attach(u);
+                Db.uploads.Remove(u);
                 Db.SaveChanges();
             }
         }
 
-        public List<cart> getListFromCart(string s)
+        public List<cart> getListFromCart(string username)
 
         {
 
             using (var db = new Database1Entities1())
             {
-                var c = (from i in db.carts where i.username.Equals(s) select i).ToList();
+                var c = (from i in db.carts where i.username.Equals(username) select i).ToList();
 
 
                 return c;
@@ -113,17 +113,17 @@ namespace ZendeBex.Models
             }
         }
 
-        public login getUser(string u)
+        public login getUser(string username)
         {
             using (var Db = new Database1Entities1())
             {
-                var l = (from b in Db.logins where b.username.Equals(u) select b).First();
+                var l = (from b in Db.logins where b.username.Equals(username) select b).First();
 
                 return l;
             }
         }
 
-        public string getUser(string username, string code)
+        public string resetPassword(string username, string code)
 
         {
             using (var Db = new Database1Entities1())
@@ -159,11 +159,11 @@ namespace ZendeBex.Models
             }
         }
 
-        public cart getCart(string s)
+        public cart getCart(string itemName)
         {
             using (var db = new Database1Entities1())
             {
-                var c = (from i in db.carts where i.itemName.Equals(s) select i).First();
+                var c = (from i in db.carts where i.itemName.Equals(itemName) select i).First();
 
                 return c;
             }
