@@ -37,9 +37,7 @@ namespace ZendeBex.Models
 
         public List<login> getUserList()
         {
-            var db = new Database1Entities1();
-
-            using (db)
+            using (var db = new Database1Entities1())
             {
                 List<login> logins = (from u in db.logins
                                         where u.Id != 2 && u.Id != 4
